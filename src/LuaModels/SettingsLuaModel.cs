@@ -1,0 +1,11 @@
+namespace ESOTradeDesktop.LuaModels
+{
+    public class SettingsLuaModel
+    {
+        /// <summary>
+        /// These are fields, not properties, and both are false unless set.
+        /// </summary>
+        public bool EnableAutoRecordStoreEntries;
+        public bool EnableSelfEntriesUpload;
+    }
+}
