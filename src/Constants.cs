@@ -1,5 +1,6 @@
 using ESOTradeDesktop.Resources;
 using System;
+using System.Configuration;
 using System.IO;
 using System.Reflection;
 
@@ -7,8 +8,13 @@ namespace ESOTradeDesktop
 {
   public static class Constants
   {
-    private readonly static Uri EUSiteUri = new Uri("https://eu.market-prices.example");
-    private readonly static Uri NASiteUri = new Uri("https://us.market-prices.example");
+    /// <summary>
+    /// The appSettings keys EUSiteUri and NASiteUri of the app config override these sites.
+    /// </summary>
+    private readonly static Uri EUSiteUri =
+      new Uri(ConfigurationManager.AppSettings["EUSiteUri"] ?? "https://eu.market-prices.example");
+    private readonly static Uri NASiteUri =
+      new Uri(ConfigurationManager.AppSettings["NASiteUri"] ?? "https://us.market-prices.example");
 
     /// <summary>
     /// Get Server URI.
