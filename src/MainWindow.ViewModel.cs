@@ -150,7 +150,7 @@ namespace ESOTradeDesktop
       {
         ConsoleMessages.Add(msg);
         // Oldest first out: with a cap of 100, adding the 101st message removes the first one.
-        if (ConsoleMessages.Count > Constants.MessageListMaxCount)
+        while (ConsoleMessages.Count > Constants.MessageListMaxCount)
         {
           ConsoleMessages.RemoveAt(0);
         }

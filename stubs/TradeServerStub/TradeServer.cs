@@ -94,6 +94,7 @@ namespace TradeServerStub
       {
         case "/api/GetTradeClientVersion":
           reply = new { IsSuccess = true, ClientVersion, PriceTableVersion };
+          Console.WriteLine("GetTradeClientVersion: client {0}, price table {1}", ClientVersion, PriceTableVersion);
           break;
         case "/api/PC/Trade/GetGuildID":
           var guildName = context.Request.QueryString["guildName"];
