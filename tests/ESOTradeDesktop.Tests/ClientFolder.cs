@@ -39,6 +39,8 @@ namespace ESOTradeDesktop.Tests
       File.WriteAllText(SavedVariablesPath, SavedVariables(""));
       Environment.CurrentDirectory = Path.Combine(live, "AddOns", "AddOn", "Client");
       Settings.Default.Reset();
+      // Mono's Reset keeps what an earlier run saved.
+      Settings.Default.LatestAutoRecordDiscoverUnixTime = 0;
 
       // No field of Constants is read here: Mono would initialize it when this method is compiled.
       Server = new TradeServer(ConfigurationManager.AppSettings["NASiteUri"], typeof(Constants).Assembly.GetName().Version.ToString(), 0, PriceTableDirectory);
