@@ -55,6 +55,8 @@ namespace ESOTradeDesktop
 
             notifyIcon.ContextMenu = new ContextMenu();
             notifyIcon.ContextMenu.MenuItems.Add(exitButton);
+            // When the window closes, the icon leaves the tray and its handle is freed.
+            Closed += (sender, args) => { notifyIcon.Icon.Dispose(); notifyIcon.Dispose(); };
 
             // With the "Silent" argument the app starts in the tray only. Double-clicking the tray
             // icon shows the window again.

@@ -24,6 +24,7 @@ namespace ESOTradeDesktop.Web
 		/// <summary>
 		/// While this is non-empty, it is trimmed and sent as a Bearer Authorization header on each
 		/// request.
+		/// Once it is cleared, the header is removed.
 		/// </summary>
 		public static string BearerToken { get; set; }
 
@@ -174,6 +175,8 @@ namespace ESOTradeDesktop.Web
             SetHeader("ClientVersion", Constants.ClientVersion.ToString());
             if (!string.IsNullOrEmpty(BearerToken))
                 SetHeader("Authorization", "Bearer " + BearerToken.Trim());
+            else
+                _webClient.Headers.Remove(HttpRequestHeader.Authorization);
         }
     }
 

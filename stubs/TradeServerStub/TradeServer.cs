@@ -44,6 +44,10 @@ namespace TradeServerStub
     public List<int> PostSizes { get; private set; }
     public HashSet<string> ItemLinks { get; private set; }
     public Dictionary<int, int?> KioskLocations { get; private set; }
+    /// <summary>
+    /// The Authorization header of the last request, null when it had none.
+    /// </summary>
+    public string Authorization { get; private set; }
 
     public void Start()
     {
@@ -87,6 +91,7 @@ namespace TradeServerStub
         body = reader.ReadToEnd();
       }
 
+      Authorization = context.Request.Headers["Authorization"];
       object reply = null;
       byte[] data = null;
       var path = context.Request.Url.AbsolutePath;

@@ -136,6 +136,25 @@ namespace ESOTradeDesktop.Tests
     }
 
     [Fact]
+    public void StopsSendingTheBearerTokenOnceItIsCleared()
+    {
+      try
+      {
+        Web.HTTPService.BearerToken = " token ";
+        _client.RunCycle(SavedVariables(""));
+        Assert.Equal("Bearer token", _client.Server.Authorization);
+
+        Web.HTTPService.BearerToken = null;
+        _client.RunCycle(SavedVariables(""));
+        Assert.Null(_client.Server.Authorization);
+      }
+      finally
+      {
+        Web.HTTPService.BearerToken = null;
+      }
+    }
+
+    [Fact]
     public void ReadsTheServerRegionOfTheFirstAccountThatNamesOne()
     {
       var original = File.ReadAllText(_client.SavedVariablesPath);
