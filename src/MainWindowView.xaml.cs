@@ -63,9 +63,9 @@ namespace ESOTradeDesktop
             if (Environment.GetCommandLineArgs().Contains("Silent"))
                 Hide();
 
-            // Only the value 2 launches the game. A failed launch is shown and logged, and startup
+            // Only StartESO launches the game. A failed launch is shown and logged, and startup
             // carries on.
-            if (Settings.Default.AutoStartMethod == 2)
+            if (Settings.Default.AutoStartMethod == (int)AutoStartMethod.StartESO)
             {
                 try
                 {
