@@ -165,8 +165,7 @@ namespace ESOTradeDesktop
 
     private void OpenSetting()
     {
-      AppSettingView appSettingView = new AppSettingView();
-      appSettingView.ShowDialog();
+      new AppSettingView().ShowDialog();
     }
 
     private void CopySelectedConsoleMessage()

@@ -69,8 +69,7 @@ namespace ESOTradeDesktop.Web
                 SetHeader(HttpRequestHeader.ContentType, "application/x-www-form-urlencoded; charset=UTF-8");
                 // Null data posts an empty body.
                 var strData = data == null ? String.Empty : NameValueCollectionToString(data);
-                var result = _webClient.UploadString(uri, strData);
-                return result;
+                return _webClient.UploadString(uri, strData);
             }
         }
 
@@ -96,8 +95,7 @@ namespace ESOTradeDesktop.Web
                     }
                 }
 
-                var result = _webClient.UploadString(uri, strToPost);
-                return result;
+                return _webClient.UploadString(uri, strToPost);
             }
         }
 
@@ -110,8 +108,7 @@ namespace ESOTradeDesktop.Web
         {
             lock(_webClientLock)
             {
-                var result = _webClient.DownloadData(uri);
-                return result;
+                return _webClient.DownloadData(uri);
             }
         }
 
@@ -133,8 +130,7 @@ namespace ESOTradeDesktop.Web
                 SetCommonHeaders();
                 // The query is appended with "?", so uri should not already carry a query.
                 var strData = data == null ? String.Empty : "?" + NameValueCollectionToString(data);
-                var result = _webClient.DownloadString(uri.AbsoluteUri + strData);
-                return result;
+                return _webClient.DownloadString(uri.AbsoluteUri + strData);
             }
         }
 
