@@ -35,7 +35,7 @@ namespace ESOTradeDesktop
           case MessageType.Error:
             return Brushes.Red;
           default:
-            // Info and any other message type fall back to this colour.
+            // Normal and any other message type fall back to this colour.
             return Brushes.WhiteSmoke;
         }
       }

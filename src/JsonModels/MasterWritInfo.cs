@@ -3,8 +3,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using ESOTradeDesktop.LuaModels;
 
-using ESOTradeDesktop.JsonModels;
-
 namespace ESOTradeDesktop.JsonModels
 {
 	[DataContract]
